@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace WpfApp2
+{
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
