@@ -1,4 +1,3 @@
-using JpnKanaConvHelper;
 using Microsoft.VisualBasic;
 using System;
 using System.Collections.Generic;
@@ -10,8 +9,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using WpfApp2.UIElement;
-using WpfApp2.Action;
 using WpfApp2.ConcreateElement;
 
 namespace WpfApp2

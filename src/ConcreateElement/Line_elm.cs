@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using JpnKanaConvHelper;
 
 namespace WpfApp2.ConcreateElement
 {

@@ -1,4 +1,3 @@
-using JpnKanaConvHelper;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;

@@ -380,11 +380,11 @@ namespace WpfApp2.ConcreateElement
             retstr += "dot " + dsize + "\r\n";
             // Centre is changed to centimetres and then the fixed offsets 10.35 and 12.53 are
             // subtracted; the rectangle export uses the same offsets.
-            double x = Element.PixcelToCmX(this.xcenter) - 10.35;
-            double y = Element.PixcelToCmY(this.ycenter) - 12.53;
+            double x = PixcelToCmX(this.xcenter) - 10.35;
+            double y = PixcelToCmY(this.ycenter) - 12.53;
             // Radius is the centre-to-top-vertex distance plus a ycenter / 200 term, e.g. a top
             // vertex 50 px above ycenter 400 gives 52 px before conversion.
-            double radius = Element.PixcelToCmH(Math.Abs(polygon.Points.ToList().Select(p => p.Y).ToList().Min() - this.ycenter - this.ycenter / 200.0f));
+            double radius = PixcelToCmH(Math.Abs(polygon.Points.ToList().Select(p => p.Y).ToList().Min() - this.ycenter - this.ycenter / 200.0f));
             // Output format: side count, centre x and y, radius, each to 2 decimals, then pitch to
             // 1 decimal.
             retstr += string.Format("polygon {0} {1:f2} {2:f2} {3:f2} {4:f1}", polygon.Points.Count(), x, y, radius, psize);

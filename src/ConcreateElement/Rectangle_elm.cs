@@ -94,10 +94,10 @@ namespace WpfApp2.ConcreateElement {
         {
             string retstr = "";
             retstr += "dot " + dsize + "\r\n";
-            double x1 = Element.PixcelToCmX(start.X) - 10.35;
-            double y1 = Element.PixcelToCmY(start.Y) - 12.53;
-            double x2 = Element.PixcelToCmX(end.X) - 10.35;
-            double y2 = Element.PixcelToCmY(end.Y) - 12.53;
+            double x1 = PixcelToCmX(start.X) - 10.35;
+            double y1 = PixcelToCmY(start.Y) - 12.53;
+            double x2 = PixcelToCmX(end.X) - 10.35;
+            double y2 = PixcelToCmY(end.Y) - 12.53;
 
             // Output is the two corners in centimetres, to 2 decimals, then pitch to 1 decimal.
             retstr += string.Format("rectangle {0:f2} {1:f2} {2:f2} {3:f2} {4:f1}", x1, y1, x2, y2, psize);
