@@ -1,3 +1,4 @@
+using System.Text;
 using System.Windows;
 
 namespace WpfApp2
@@ -7,5 +8,10 @@ namespace WpfApp2
     /// </summary>
     public partial class App : Application
     {
+        public App()
+        {
+            // Shift-JIS を使えるようにする (plot files are read and written as Shift-JIS)
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
     }
 }
