@@ -47,15 +47,8 @@ namespace Microsoft.International.Converters
             foreach (char c in str)
             {
                 int mark = marks.IndexOf(c);
-                string half = first <= c && c <= last ? HALF_KATAKANA[c - first] : "";
-                if (mark >= 0)
-                {
-                    sb.Append(half_marks[mark]);
-                }
-                else
-                {
-                    sb.Append(half == "" ? c.ToString() : half);
-                }
+                string half = mark >= 0 ? half_marks[mark].ToString() : first <= c && c <= last ? HALF_KATAKANA[c - first] : "";
+                sb.Append(half == "" ? c.ToString() : half);
             }
             return sb.ToString();
         }
