@@ -89,22 +89,30 @@ namespace BPLOT
             try
             {
                 double F(int n) => double.Parse(f[n], NumberStyles.Float, CultureInfo.InvariantCulture);
-                List<double[]> cm;
+                // Sizes use the editor's own scales: widths CmToPixcelX, heights CmToPixcelH.
+                double W(double cm) => cm * 596 / 20.7;
+                double H(double cm) => cm * 762 / 25.06;
+                List<double[]> px;
                 switch (f[0])
                 {
-                    case "line": case "rectangle": cm = new List<double[]> { new[] { F(1), F(2) }, new[] { F(3), F(4) } }; break;
-                    case "circle": cm = Around(F(1), F(2), F(3), F(3)); break;
-                    case "ellipse": case "box": case "diamond": cm = Around(F(1), F(2), F(3), F(4)); break;
-                    case "polygon": cm = Around(F(2), F(3), F(4), F(4)); break;
-                    case "sin": case "cos": case "tan": cm = new List<double[]> { new[] { F(3), F(5) }, new[] { F(4), F(6) } }; break;
-                    case "cline":
-                        cm = vertices.Select(v => v.Split(delimiters, StringSplitOptions.RemoveEmptyEntries))
-                            .Select(v => new[] { double.Parse(v[0], CultureInfo.InvariantCulture), double.Parse(v[1], CultureInfo.InvariantCulture) }).ToList();
+                    case "line": case "rectangle": px = new List<double[]> { At(F(1), F(2)), At(F(3), F(4)) }; break;
+                    case "circle": px = Around(At(F(1), F(2)), W(F(3)), W(F(3))); break;
+                    case "ellipse": case "box": case "diamond": px = Around(At(F(1), F(2)), W(F(3)), H(F(4))); break;
+                    case "polygon":
+                        // The vertices as Polygon_fig builds them, the first straight above the centre
+                        int n = (int)F(1);
+                        double[] c = At(F(2), F(3));
+                        double r = H(F(4));
+                        px = Enumerable.Range(0, n).Select(k => new[] { c[0] + r * Math.Sin(2 * Math.PI * k / n), c[1] + r * Math.Cos(2 * Math.PI * k / n) }).ToList();
                         break;
-                    default: cm = new List<double[]> { new[] { F(1), F(2) } }; break;
+                    case "sin": case "cos": case "tan": px = new List<double[]> { At(F(3), F(5)), At(F(4), F(6)) }; break;
+                    case "cline":
+                        px = vertices.Select(v => v.Split(delimiters, StringSplitOptions.RemoveEmptyEntries))
+                            .Select(v => At(double.Parse(v[0], CultureInfo.InvariantCulture), double.Parse(v[1], CultureInfo.InvariantCulture))).ToList();
+                        break;
+                    default: px = new List<double[]> { At(F(1), F(2)) }; break;
                 }
-                // The inverse of the editor's cm conversions on its 596 x 842 page
-                return cm.Select(p => new[] { (int)Math.Round((p[0] + 10.35) * 596 / 20.7), (int)Math.Round(66 + (p[1] + 12.53) * 710 / 25.06) }).ToList();
+                return px.Select(p => new[] { (int)Math.Round(p[0]), (int)Math.Round(p[1]) }).ToList();
             }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
             {
@@ -112,9 +120,15 @@ namespace BPLOT
             }
         }
 
-        static List<double[]> Around(double x, double y, double dx, double dy)
+        // The inverse of the editor's position conversions on its 596 x 842 page
+        static double[] At(double x, double y)
         {
-            return new List<double[]> { new[] { x - dx, y - dy }, new[] { x + dx, y + dy } };
+            return new[] { (x + 10.35) * 596 / 20.7, 66 + (y + 12.53) * 710 / 25.06 };
+        }
+
+        static List<double[]> Around(double[] c, double dx, double dy)
+        {
+            return new List<double[]> { new[] { c[0] - dx, c[1] - dy }, new[] { c[0] + dx, c[1] + dy } };
         }
     }
 }
