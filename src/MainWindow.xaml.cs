@@ -250,6 +250,10 @@ namespace WpfApp2
         #region ボタング
         public void NewFile_Excuted(object sender, ExecutedRoutedEventArgs e)//新規作成
         {
+            if (bplot_data.Changed_bplot_str)
+            {
+                bplot_data.Update_bplot_str();
+            }
             // Compare_file decides whether anything is unsaved. If nothing is, the document is
             // replaced without asking.
             if (bplot_data.Compare_file())
@@ -304,7 +308,7 @@ namespace WpfApp2
                 {
                     // Unsaved edits are folded into the stored text before Compare_file runs, so
                     // the comparison sees the latest state.
-                    if (!bplot_data.Saved_flag)
+                    if (bplot_data.Changed_bplot_str)
                     {
                         bplot_data.Update_bplot_str();
                     }
@@ -345,7 +349,6 @@ namespace WpfApp2
                                 setup();
                                 bplot_data.parse(editorCanvas);
                                 bplot_data.draw();
-                                bplot_data.Update_bplot_str();
                                 if (tabControl.SelectedIndex == 0)
                                 {
                                     if (window is not null)
@@ -364,7 +367,6 @@ namespace WpfApp2
                             setup();
                             bplot_data.parse(editorCanvas);
                             bplot_data.draw();
-                            bplot_data.Update_bplot_str();
                             if (tabControl.SelectedIndex == 0)
                             {
                                 if (window is not null)
@@ -1544,6 +1546,11 @@ namespace WpfApp2
             #endregion
             // Ends any corner resize, so the next drag starts without a handle.
             direction = -1;
+            // A press outside the drawing area drew nothing. 領域外で押した時は何も描かない
+            if (prev.X == -1 && prev.Y == -1)
+            {
+                return;
+            }
 
             // Any release within 10 units of the press on both axes counts as a click. It discards
             // the preview shape and the marquee, except for the dot tool, where a click is the
