@@ -91,14 +91,17 @@ namespace WpfApp2
 
 
                 // 標準出力・標準エラーを取得 
+                // Standard error is read in the background while standard output is read, so a
+                // full stderr pipe cannot block the child.
+                var error = procBplot.StandardError.ReadToEndAsync();
                 p.StandardOut = procBplot.StandardOutput.ReadToEnd();
-                p.StandardError = procBplot.StandardError.ReadToEnd();
-
-                // 終了理由を取得 
-                p.ExitCode = procBplot.ExitCode;
+                p.StandardError = error.Result;
 
                 // コンソールプログラム終了待ち
                 procBplot.WaitForExit();
+
+                // 終了理由を取得 
+                p.ExitCode = procBplot.ExitCode;
 
             }
             catch (Exception e)
