@@ -51,19 +51,22 @@ namespace WpfApp2
                 return;
             }
             char[] delimiters = new char[] { ' ', '\t' };
+            // The page starts as A4 points (596 by 842); a BoundingBox or A4 paper size comment
+            // sets it, the later one winning.
+            Editor.Width = 596;
+            Editor.Height = 842;
             // This reads with the system default code page, while the bplot files use Shift-JIS.
             using (StreamReader sr = new StreamReader(Ps_path, Encoding.Default))
             {
                 while (sr.Peek() >= 0)
                 {
                     string[] splited = sr.ReadLine().Split(delimiters);
-                    // A BoundingBox comment sets the canvas to its upper-right x and y values. Any
-                    // line that is not recognised resets the size to A4 points (596 by 842), so
-                    // the result depends on which line comes last.
-                    if (string.Compare(splited[0], "%%BoundingBox:", true) == 0)
+                    // A BoundingBox comment sets the canvas to its upper-right x and y values; one
+                    // without its four numbers, such as "%%BoundingBox: (atend)", is passed over.
+                    if (string.Compare(splited[0], "%%BoundingBox:", true) == 0 && splited.Length >= 5 && int.TryParse(splited[3], out int right) && int.TryParse(splited[4], out int top))
                     {
-                        Editor.Width = int.Parse(splited[3]);
-                        Editor.Height = int.Parse(splited[4]);
+                        Editor.Width = right;
+                        Editor.Height = top;
                     }
                     else if ((string.Compare(splited[0], "%%DocumentPaperSize:", true) == 0 && string.Compare(splited[1], "a4", true) == 0))
                     {
@@ -78,11 +81,6 @@ namespace WpfApp2
                         Canvas.SetTop(rect, 68);
                         Canvas.SetLeft(rect, 5);
                         editor.Children.Add(rect);
-                    }
-                    else
-                    {
-                        Editor.Width = 596;
-                        Editor.Height = 842;
                     }
                 }
             }

@@ -55,6 +55,11 @@ namespace WpfApp2
             Ps_path = path;
             // The canvas is cleared first, so each construction shows only the file at Ps_path.
             Viewer.Children.Clear();
+            // A null path leaves the viewer empty.
+            if (Ps_path == null)
+            {
+                return;
+            }
             SetupPs();
             Plot();
             // Font runs after Plot so the text blocks are added later and are drawn over the dots.
@@ -75,31 +80,26 @@ namespace WpfApp2
             char[] sep = { ' ', '\t' };                       // delimiter of the psfile 
 
 
-            // Every line of the file is checked, so the size set by the last line is the one that
-            // stays. Any line that is neither a BoundingBox nor an A4 paper size line resets the
-            // size to 596 by 842.
+            // The size is 596 by 842 unless a BoundingBox or an A4 paper size line sets it; when
+            // both are there, the later line wins.
+            Viewer.Width = 596;
+            Viewer.Height = 842;
             using (StreamReader sr_ps = new StreamReader(Ps_path, Encoding.Default))
             {
                 while (sr_ps.Peek() >= 0)
                 {
                     string[] block = sr_ps.ReadLine().Split(sep);
-                    // The match ignores case. A BoundingBox line needs at least five fields, or
-                    // block[3] and block[4] throw.
-                    if (String.Compare(block[0], "%%BoundingBox:", true) == 0)
+                    // The match ignores case. A BoundingBox line without its four numbers, such as
+                    // the deferred "%%BoundingBox: (atend)", is passed over.
+                    if (String.Compare(block[0], "%%BoundingBox:", true) == 0 && block.Length >= 5 && Int32.TryParse(block[3], out int right) && Int32.TryParse(block[4], out int top))
                     { // read BoundingBox
                         // Fields 3 and 4 of the BoundingBox line are its upper right corner, so
-                        // the canvas takes that width and height. Int32.Parse throws on a
-                        // fractional value such as 595.5.
-                        Viewer.Width = Int32.Parse(block[3]);         // right
-                        Viewer.Height = Int32.Parse(block[4]);        // top
+                        // the canvas takes that width and height.
+                        Viewer.Width = right;         // right
+                        Viewer.Height = top;        // top
                     }
                     else if (String.Compare(block[0], "%%DocumentPaperSize:", true) == 0 && String.Compare(block[1], "a4", true) == 0)
                     { // read papersize
-                        Viewer.Width = 596;
-                        Viewer.Height = 842;
-                    }
-                    else
-                    {
                         Viewer.Width = 596;
                         Viewer.Height = 842;
                     }
@@ -124,16 +124,16 @@ namespace WpfApp2
                     // dots. Extra spaces create empty fields, and then the line is skipped.
                     if (block.Length == 8 && block[5]=="arc" && block[6]=="fill" && block[7]=="stroke")
                     { // read point
-                        // The radius plus 2 is used as the dot's width and also as the offset from
-                        // the centre. For example, a radius of 3 gives a 5 wide ellipse.
+                        // The radius plus 2 is used as the dot's width, and the dot is centred on
+                        // the point. For example, a radius of 3 gives a 5 wide ellipse.
                         int width = Int32.Parse(block[2])+2;
                         int x = Int32.Parse(block[0]);
                         int y = Int32.Parse(block[1]);
-                        int tmp_x = x - width;
+                        int tmp_x = x - width / 2;
                         // PostScript y grows upward and canvas y grows downward, so y is measured
-                        // down from the canvas height. Width is subtracted to get the top edge.
-                        // This relies on SetupPs having set Viewer.Height already.
-                        int tmp_y = (int)Viewer.Height - y - width;
+                        // down from the canvas height. Half the width is subtracted to get the top
+                        // edge. This relies on SetupPs having set Viewer.Height already.
+                        int tmp_y = (int)Viewer.Height - y - width / 2;
                         Ellipse ellipse = new Ellipse();
 
                         ellipse.Fill = Brushes.Black as System.Windows.Media.Brush;
