@@ -199,7 +199,8 @@ namespace WpfApp2
         }
 
         /// <summary>
-        /// Resets this instance to a new untitled script, like the parameterless constructor.
+        /// Resets this instance to a new untitled script, like the parameterless constructor, and
+        /// takes the figures and elements of the old script off the canvas.
         /// Bplot_file_path is set to null, so Save_bplot_str will write only the tmp copies until a
         /// path is given.
         /// </summary>
@@ -246,6 +247,11 @@ namespace WpfApp2
 
             Bplot_contents = File.ReadAllText(Bplot_path, Encoding.GetEncoding("shift-jis"));
             Bplot_str_orign = File.ReadAllLines(Bplot_path, Encoding.GetEncoding("shift-jis"));
+
+            figures.ToList().ForEach(f => f.removeShapes());
+            elements.ToList().ForEach(e => e.removeShapes());
+            figures.Clear();
+            elements.Clear();
         }
 
         /// <summary>
@@ -298,8 +304,7 @@ namespace WpfApp2
 
         /// <summary>
         /// Loads another file into this instance, using the same steps as the path constructor, and
-        /// clears figures and elements. The canvas shapes of those items are not removed here;
-        /// parse removes them.
+        /// takes the figures and elements off the canvas and clears them.
         /// </summary>
         public void Open_bplot(string path)
         {
@@ -355,6 +360,8 @@ namespace WpfApp2
             Bplot_contents = File.ReadAllText(Bplot_path, Encoding.GetEncoding("shift-jis"));
             Bplot_str_orign = File.ReadAllLines(Bplot_path, Encoding.GetEncoding("shift-jis"));
 
+            figures.ToList().ForEach(f => f.removeShapes());
+            elements.ToList().ForEach(e => e.removeShapes());
             figures.Clear();
             elements.Clear();
         }
@@ -420,7 +427,7 @@ namespace WpfApp2
                 info = sr1.ReadToEnd();
             }
             info = info.TrimEnd(null);
-            if (Bplot_contents == info)
+            if (Bplot_contents.TrimEnd(null) == info)
             {
                 return true;
             }
@@ -842,15 +849,12 @@ namespace WpfApp2
                                     // joined, and the run starts again from the next point.
                                     if (int.Parse(point_splited[2]) == 3)
                                     {
-                                        // IndexOf finds the first match, so repeated points in one
-                                        // run are joined from their first position.
-                                        point.ToList().ForEach(p =>
+                                        // Each point is joined to the next one in the run, so a
+                                        // point that occurs twice keeps both of its segments.
+                                        for (int k = 0; k < point.Count - 1; k++)
                                         {
-                                            if (point.IndexOf(p) != point.Count - 1)
-                                            {
-                                                fig.add_line(p, point[point.IndexOf(p) + 1], dotsize);
-                                            }
-                                        });
+                                            fig.add_line(point[k], point[k + 1], dotsize);
+                                        }
                                         point.Clear();
                                     }
                                 }
