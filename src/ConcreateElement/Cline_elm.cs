@@ -55,7 +55,7 @@ namespace WpfApp2.ConcreateElement
         }
         /// <summary>
         /// Hit test: first reject anything outside the padded bounds, then accept if the point is
-        /// within 10 px of any segment's line, measured vertically or horizontally.
+        /// near a segment and within 10 px of its line, measured vertically or horizontally.
         /// </summary>
         public override bool is_contain(double x, double y)
         {
@@ -79,6 +79,11 @@ namespace WpfApp2.ConcreateElement
                 {
                     x1 = poly.Points[i + 1].X; y1 = poly.Points[i + 1].Y;
                     x2 = poly.Points[i].X; y2 = poly.Points[i].Y;
+                }
+                // Only points within 10 px of the segment's extent count, not its extension.
+                if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10)
+                {
+                    continue;
                 }
 
                 // A vertical segment divides by zero here, giving an infinite slope; the

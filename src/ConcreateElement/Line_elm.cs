@@ -124,6 +124,11 @@ namespace WpfApp2.ConcreateElement
                 x1 = end.X; y1 = end.Y;
                 x2 = start.X; y2 = start.Y;
             }
+            // Only points within 10 px of the segment's extent count, not its extension.
+            if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10)
+            {
+                return false;
+            }
             // A vertical line makes the slope infinite or NaN, so this test can't match; the check
             // below handles that case.
             double tilte = (y1 - y2) / (x1 - x2);

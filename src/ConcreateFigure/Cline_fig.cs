@@ -42,7 +42,7 @@ namespace WpfApp2.ConcreateFigure
         public override string get_bplot_str()
         {
             // Lines end in CRLF so each point lands on its own script line.
-            string ret = String.Format("cline {0:f1}\r\n", psize);
+            string ret = String.Format("cline {0:0.0#}\r\n", psize);
             foreach (Point p in polyline.Points)
             {
                 ret +=String.Format("{0:f2} {1:f2}\r\n", PixcelToCmX(p.X) - 10.35, PixcelToCmY(p.Y) - 12.53);
@@ -105,6 +105,11 @@ namespace WpfApp2.ConcreateFigure
                         y1 = p.Points[i+1].Y;
                         x2 = p.Points[i].X;
                         y2 = p.Points[i].Y;
+                    }
+                    // Only points within 10 px of the segment's extent count, not its extension.
+                    if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10)
+                    {
+                        continue;
                     }
                     // Each segment is tested twice, once as y = a·x + b and once as x = a·y + b,
                     // so near-vertical and near-horizontal segments both get a 10 px tolerance; a

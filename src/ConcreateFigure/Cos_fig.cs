@@ -120,6 +120,11 @@ namespace WpfApp2.ConcreateFigure
                        x2 = l.X1;
                        y2 = l.Y1;
                    }
+                   // Only points within 10 px of the segment's extent count, not its extension.
+                   if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10)
+                   {
+                       return;
+                   }
                    double a = (y1 - y2) / (x1 - x2);
                    double b = a * -x2 + y2;
                    if (Math.Abs(a * x + b - y) < 10)

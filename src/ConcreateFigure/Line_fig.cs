@@ -26,7 +26,8 @@ namespace WpfApp2.ConcreateFigure
             this.start.Y = CmToPixcelY(ToRoundDown(double.Parse(strs[2]) + 12.53, 2));
             this.end.X = CmToPixcelX(ToRoundDown(double.Parse(strs[3]) + 10.35, 2));
             this.end.Y = CmToPixcelY(ToRoundDown(double.Parse(strs[4]) + 12.53, 2));
-            // Thickness is kept in file units, not pixels, and is written back with one decimal.
+            // Thickness is kept in file units, not pixels, and is written back with one or two
+            // decimals.
             psize = ToRoundDown(double.Parse(strs[5]), 2);
             canChangeSize = true;
             canMove = true;
@@ -130,7 +131,8 @@ namespace WpfApp2.ConcreateFigure
         }
 
         /// <summary>
-        /// Hit test by vertical distance to the infinite line through the endpoints, within 10 px.
+        /// Hit test by vertical distance to the line through the endpoints, within 10 px, and only
+        /// near the segment itself.
         /// </summary>
         public override bool is_contain(double x, double y)
         {
@@ -149,6 +151,9 @@ namespace WpfApp2.ConcreateFigure
                 ex = start.X;
                 ey = start.Y;
             }
+            // Only points within 10 px of the segment's extent count, not its extension.
+            if (x < sx - 10 || x > ex + 10 || y < System.Math.Min(sy, ey) - 10 || y > System.Math.Max(sy, ey) + 10)
+                return false;
             // For a vertical line sx equals ex, so the slope is infinite or NaN; the branch below
             // handles that case by horizontal distance instead.
             double a = (sy - ey) / (sx - ex);
@@ -175,7 +180,7 @@ namespace WpfApp2.ConcreateFigure
             double y_pos = PixcelToCmY(start.Y) - 12.53;
             double x_pos_ex = PixcelToCmX(end.X) - 10.35;
             double y_pos_ex = PixcelToCmY(end.Y) - 12.53;
-            res += string.Format("line {0:f2} {1:f2} {2:f2} {3:f2} {4:f1}", x_pos, y_pos, x_pos_ex, y_pos_ex, psize);
+            res += string.Format("line {0:f2} {1:f2} {2:f2} {3:f2} {4:0.0#}", x_pos, y_pos, x_pos_ex, y_pos_ex, psize);
 
             return res;
         }

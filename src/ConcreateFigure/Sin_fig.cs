@@ -137,14 +137,16 @@ namespace WpfApp2.ConcreateFigure
                     x2 = l.X1;
                     y2 = l.Y1;
                 }
+                // Only points within 10 px of the segment's extent count, not its extension.
+                if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10) return;
                 // A vertical segment divides by zero here and a horizontal one divides by zero
                 // below; each of the two tests covers the case where the other gives infinity or
                 // NaN.
                 double gain =  (y1 - y2) / (x1 - x2);
                 double bias = gain * -x2 + y2;
 
-                // A hit is within 10 pixels of the segment's infinite line, measured vertically
-                // here and horizontally below, and only inside the bounds box.
+                // A hit is within 10 pixels of the segment's line, measured vertically
+                // here and horizontally below, and only near the segment.
                 if (Math.Abs(gain * x + bias - y) < 10) b = true;
 
                 gain = (x1 - x2) / (y1 - y2);

@@ -137,6 +137,8 @@ namespace WpfApp2.ConcreateFigure
                         x2 = l.X1;
                         y2 = l.Y1;
                     }
+                    // Only points within 10 px of the segment's extent count, not its extension.
+                    if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10) return;
                     // A vertical segment divides by zero here and a horizontal one divides by zero
                     // below; each of the two tests covers the case where the other gives infinity
                     // or NaN.
