@@ -186,9 +186,9 @@ public int StopbitsIndex{
 			case 0 : Sp.StopBits = StopBits.One; break;
 			case 1 : Sp.StopBits = StopBits.OnePointFive; break;
 			case 2 : Sp.StopBits = StopBits.Two; break;
-			// Any index outside 0..2, including -1 when the selection is cleared, sets
-			// StopBits.None.
-			default : Sp.StopBits = StopBits.None; break;
+			// Any index outside 0..2, including -1 when the selection is cleared, leaves the
+			// stop bits as they are; the port does not take StopBits.None.
+			default : break;
 		}
 	}
 }
@@ -218,8 +218,15 @@ public void Printout()
 	// The file is read in full before the port is opened, so a read failure never leaves the port
 	// open.
 	Sp.Open();
-	Sp.Write( printed );
-	Sp.Close();
+	// The port is closed even when the write fails, so the next printout can open it.
+	try
+	{
+		Sp.Write( printed );
+	}
+	finally
+	{
+		Sp.Close();
+	}
 }
 
 		//--------------------------------------------------

@@ -46,7 +46,7 @@ namespace WpfApp2.ConcreateFigure
 			double wide2 = PixcelToCmX( wide );
 			double hight2 = PixcelToCmH( hight );
 			// Writes the line in the same order that the constructor parses it.
-			ret += string.Format( "box {0:f2} {1:f2} {2:f2} {3:f2} {4:f1}", x, y, wide2, hight2, psize );
+			ret += string.Format( "box {0:f2} {1:f2} {2:f2} {3:f2} {4:0.0#}", x, y, wide2, hight2, psize );
 			return ret;
 		}
 

@@ -113,8 +113,12 @@ namespace WpfApp2.ConcreateFigure
 						add_shape( b2 );
 					} );
 				} );
-				// Min and Max throw on an empty sequence, so this requires at least one cell
-				// containing at least one dot.
+				// A line with no text has no cells; it keeps the bounds from base.set_bounds,
+				// since Min and Max throw on an empty sequence.
+				if( brailles.Length == 0 )
+				{
+					return;
+				}
 				double min_left = brailles.ToList().Select( ( Ellipse[] b1 ) =>
 				{
 					return b1.ToList().Select( ( Ellipse b2 ) => Canvas.GetLeft( b2 ) ).Min();

@@ -70,10 +70,10 @@ namespace WpfApp2.ConcreateFigure
             double h = wradius == hradius ? w : PixcelToCmH(hradius);
             if (wradius == hradius)
             {
-                ret += String.Format("circle {0:f2} {1:f2} {2:f2} {3} {4} {5:f1}", x, y, w, theta0, theta1, psize);
+                ret += String.Format("circle {0:f2} {1:f2} {2:f2} {3} {4} {5:0.0#}", x, y, w, theta0, theta1, psize);
                 return ret;
             }
-            ret += String.Format("ellipse {0:f2} {1:f2} {2:f2} {3:f2} {4} {5} {6:f1}", x, y, w, h, theta0, theta1, psize);
+            ret += String.Format("ellipse {0:f2} {1:f2} {2:f2} {3:f2} {4} {5} {6:0.0#}", x, y, w, h, theta0, theta1, psize);
             return ret;
         }
 

@@ -42,7 +42,7 @@ namespace WpfApp2.ConcreateFigure
             double y = PixcelToCmY(ycenter) - 12.53;
             double w = PixcelToCmX(wide);
             double h = PixcelToCmH(height);
-            ret += String.Format("diamond {0:f2} {1:f2} {2:f2} {3:f2} {4:f1}",x,y,w,h,psize);
+            ret += String.Format("diamond {0:f2} {1:f2} {2:f2} {3:f2} {4:0.0#}",x,y,w,h,psize);
             return ret;
         }
 

@@ -40,6 +40,12 @@ namespace WpfApp2.ConcreateFigure
         public override string get_bplot_str()
         {
             string res = "";
+            // A side count that set_bounds does not draw leaves no polygon, so the line is kept as
+            // it was read.
+            if (shapes.Count == 0)
+            {
+                return base.get_bplot_str();
+            }
             Polygon p = (Polygon)shapes[0];
             
             double x_pos = PixcelToCmX(xcenter) - 10.35;
@@ -47,7 +53,7 @@ namespace WpfApp2.ConcreateFigure
             // The radius is measured from the centre to the topmost vertex, with a small
             // correction of ycenter/200 pixels; for example, a centre at y = 400 subtracts 2 px.
             double r = PixcelToCmH(Math.Abs(p.Points.ToList().Select(po => po.Y).Min() - ycenter - ycenter/200));
-            res += string.Format("polygon {0} {1:f2} {2:f2} {3:f2} {4:f1}", n, x_pos, y_pos, r, psize);
+            res += string.Format("polygon {0} {1:f2} {2:f2} {3:f2} {4:0.0#}", n, x_pos, y_pos, r, psize);
 
             return res;
         }

@@ -54,9 +54,8 @@ namespace WpfApp2.ConcreateFigure
             double endX = PixcelToCmX(this.end.X) - 10.35;
             double endY = PixcelToCmY(this.end.Y) - 12.53;
 
-            // Pitch is written with one decimal, so a value read with two decimals, such as 1.25,
-            // comes back out as one decimal.
-            str += String.Format("rectangle {0:f2} {1:f2} {2:f2} {3:f2} {4:f1}", startX, startY, endX, endY, this.psize);
+            // Pitch is written with one or two decimals, so a value read as 1.25 comes back as 1.25.
+            str += String.Format("rectangle {0:f2} {1:f2} {2:f2} {3:f2} {4:0.0#}", startX, startY, endX, endY, this.psize);
 
             return str;
         }
