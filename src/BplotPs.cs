@@ -95,8 +95,8 @@ namespace WpfApp2
                     { // read BoundingBox
                         // Fields 3 and 4 of the BoundingBox line are its upper right corner, so
                         // the canvas takes that width and height.
-                        Viewer.Width = right;         // right
-                        Viewer.Height = top;        // top
+                        Viewer.Width = right;
+                        Viewer.Height = top;
                     }
                     else if (String.Compare(block[0], "%%DocumentPaperSize:", true) == 0 && String.Compare(block[1], "a4", true) == 0)
                     { // read papersize
