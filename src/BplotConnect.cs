@@ -109,7 +109,7 @@ namespace WpfApp2
                 MessageBox.Show(e.Message, "予期せぬエラー", System.Windows.MessageBoxButton.OK, MessageBoxImage.Hand);
                 // Any failure, including no executable at the configured path, shows a message box
                 // and returns -99; output strings not yet read stay null.
-                p.ExitCode = (int)-99;
+                p.ExitCode = -99;
             }
 
             finally

@@ -844,7 +844,7 @@ namespace WpfApp2
                                 {
                                     string[] point_splited = point_str.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                                    point.Add(new Point((double)int.Parse(point_splited[0]), canvas.Height - int.Parse(point_splited[1])));
+                                    point.Add(new Point(int.Parse(point_splited[0]), canvas.Height - int.Parse(point_splited[1])));
                                     // A flag of 3 ends a polyline run. The points so far are
                                     // joined, and the run starts again from the next point.
                                     if (int.Parse(point_splited[2]) == 3)

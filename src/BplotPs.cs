@@ -136,9 +136,9 @@ namespace WpfApp2
                         int tmp_y = (int)Viewer.Height - y - width / 2;
                         Ellipse ellipse = new Ellipse();
 
-                        ellipse.Fill = Brushes.Black as System.Windows.Media.Brush;
+                        ellipse.Fill = Brushes.Black;
                         ellipse.StrokeThickness = 1;
-                        ellipse.Stroke = Brushes.Black as System.Windows.Media.Brush;
+                        ellipse.Stroke = Brushes.Black;
                         ellipse.Width = width;
                         ellipse.Height = width;
                         ellipse.Margin = new Thickness(tmp_x, tmp_y, 0, 0);
@@ -245,7 +245,7 @@ namespace WpfApp2
                         TextBlock textblock = new TextBlock();
                         textblock.Text = str_tmp;
                         textblock.FontSize = font_size;
-                        textblock.Foreground = Brushes.Black as System.Windows.Media.Brush;
+                        textblock.Foreground = Brushes.Black;
                         textblock.Margin = new Thickness(x, y, 0, 0);
                         textblock.FontWeight = FontWeights.Bold;
 

@@ -417,7 +417,7 @@ namespace WpfApp2
                 // columns and three rows.
                 e.Width = 3;
                 e.Height = 3;
-                e.Fill = Brushes.Black as System.Windows.Media.Brush;
+                e.Fill = Brushes.Black;
             }
             for (int i = 0; i < 6; i++)
             {

@@ -353,8 +353,8 @@ namespace WpfApp2 {
             dotline_flag = false;
 
             Ellipse ellipse = new Ellipse();
-            Canvas.SetLeft(ellipse, x - ((double)dotSize / 2.0));
-            Canvas.SetTop(ellipse, y - ((double)dotSize / 2.0));
+            Canvas.SetLeft(ellipse, x - (dotSize / 2.0));
+            Canvas.SetTop(ellipse, y - (dotSize / 2.0));
             ellipse.Width = dotSize;
             ellipse.Height = dotSize;
             ellipse.Fill = Brushes.Black;
@@ -366,13 +366,13 @@ namespace WpfApp2 {
         {
             dotline_flag = true;
             Line line = new Line();
-            line.X1 = (double)spoint.X;
-            line.Y1 = (double)spoint.Y;
-            line.X2 = (double)epoint.X;
-            line.Y2 = (double)epoint.Y;
+            line.X1 = spoint.X;
+            line.Y1 = spoint.Y;
+            line.X2 = epoint.X;
+            line.Y2 = epoint.Y;
             line.Stroke = Brushes.Black;
             // Stroke is half a pixel wider than a dot.
-            line.StrokeThickness = (double)dotsize + 0.5;
+            line.StrokeThickness = dotsize + 0.5;
             this.line.Add(line);
         }
         /// <summary>

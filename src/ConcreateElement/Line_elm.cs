@@ -31,8 +31,8 @@ namespace WpfApp2.ConcreateElement
             // Bounds are the endpoint box padded by 2.5 px per side.
             int left = X1 < X2 ? X1 : X2;
             int top = Y1 < Y2 ? Y1 : Y2;
-            int width = (int)Math.Abs(X1 - X2);
-            int height = (int)Math.Abs(Y1 - Y2);
+            int width = Math.Abs(X1 - X2);
+            int height = Math.Abs(Y1 - Y2);
             bounds.Width = width + 5;
             bounds.Height = height + 5;
             Canvas.SetLeft(bounds, left - 2.5);

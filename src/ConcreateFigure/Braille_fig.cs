@@ -25,7 +25,7 @@ namespace WpfApp2.ConcreateFigure
 			string[] words = lines[ 0 ].Split( new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries );
 
 			can = canvas;
-			cmd = words[ 0 ].ToString();
+			cmd = words[ 0 ];
 			// Uses the same cm offsets as Box_fig, so both figures share one coordinate origin.
 			x = CmToPixcelX( ToRoundDown( double.Parse( words[ 1 ] ) + 10.35, 2 ) );
 			y = CmToPixcelY( ToRoundDown( double.Parse( words[ 2 ] ) + 12.53, 2 ));
@@ -35,7 +35,7 @@ namespace WpfApp2.ConcreateFigure
 			// collapse into one.
 			for ( int i = 3 ; i < words.Length ; i++ )
 			{
-				str += words[ i ].ToString();
+				str += words[ i ];
 				if( i + 1 != words.Length )
 				{
 					str = str + " ";
