@@ -801,8 +801,8 @@ namespace WpfApp2
                         }
                         else
                         {
-                            int Circle_end = -1;
-                            int Diamond_end = -1;
+                            int first_flag = -1;
+                            int second_flag = -1;
                             bool line_disting = true;
                             foreach (string point_str in points)
                             {
@@ -812,19 +812,19 @@ namespace WpfApp2
                                 // they are equal, the points are drawn as separate dots; if they
                                 // differ, they are joined as lines. Each third field must be
                                 // present, or the index fails.
-                                if (Circle_end < 0)
+                                if (first_flag < 0)
                                 {
-                                    Circle_end = int.Parse(point_splited[2]);
+                                    first_flag = int.Parse(point_splited[2]);
                                     continue;
                                 }
-                                else if (Diamond_end < 0)
+                                else if (second_flag < 0)
                                 {
-                                    Diamond_end = int.Parse(point_splited[2]);
+                                    second_flag = int.Parse(point_splited[2]);
                                 }
 
-                                if (Circle_end >= 0 && Diamond_end >= 0)
+                                if (first_flag >= 0 && second_flag >= 0)
                                 {
-                                    if (Circle_end == Diamond_end)
+                                    if (first_flag == second_flag)
                                     {
                                         line_disting = false;
                                         break;
@@ -894,39 +894,39 @@ namespace WpfApp2
         }
         public void add_Cline(Polyline pline, Canvas canvas, int dotsize, double pitch)
         {
-            Cline_elm Cline_elm = new Cline_elm(pline, dotsize, pitch, canvas);
-            canvas.Children.Add(Cline_elm.bounds);
-            elements.Add(Cline_elm);
+            Cline_elm cline_elm = new Cline_elm(pline, dotsize, pitch, canvas);
+            canvas.Children.Add(cline_elm.bounds);
+            elements.Add(cline_elm);
         }
         public void add_Plot(Ellipse ellipse, Canvas canvas, double x, double y, int dotsize)
         {
-            Plot_elm Plot_elm = new Plot_elm(ellipse, x, y, dotsize, canvas);
-            canvas.Children.Add(Plot_elm.bounds);
-            elements.Add(Plot_elm);
+            Plot_elm plot_elm = new Plot_elm(ellipse, x, y, dotsize, canvas);
+            canvas.Children.Add(plot_elm.bounds);
+            elements.Add(plot_elm);
         }
         public void add_Circle(Ellipse ellipse, Canvas canvas, double x, double y, int dotsize, double pitch)
         {
-            Circle_elm Circle_elm = new Circle_elm(ellipse, x, y, dotsize, pitch, canvas);
-            canvas.Children.Add(Circle_elm.bounds);
-            elements.Add(Circle_elm);
+            Circle_elm circle_elm = new Circle_elm(ellipse, x, y, dotsize, pitch, canvas);
+            canvas.Children.Add(circle_elm.bounds);
+            elements.Add(circle_elm);
         }
         public void add_Rectangle(Rectangle rect, Canvas canvas, Point s, Point e, int dotsize, double pitch)
         {
-            Rectangle_elm Rectangle_elm = new Rectangle_elm(rect, s, e, dotsize, pitch, canvas);
-            canvas.Children.Add(Rectangle_elm.bounds);
-            elements.Add(Rectangle_elm);
+            Rectangle_elm rectangle_elm = new Rectangle_elm(rect, s, e, dotsize, pitch, canvas);
+            canvas.Children.Add(rectangle_elm.bounds);
+            elements.Add(rectangle_elm);
         }
         public void add_Diamond(Polygon polygon, Canvas canvas, double x, double y, int dotsize, double pitch)
         {
-            Diamond_elm Diamond_elm = new Diamond_elm(polygon, x, y, dotsize, pitch, canvas);
-            canvas.Children.Add(Diamond_elm.bounds);
-            elements.Add(Diamond_elm);
+            Diamond_elm diamond_elm = new Diamond_elm(polygon, x, y, dotsize, pitch, canvas);
+            canvas.Children.Add(diamond_elm.bounds);
+            elements.Add(diamond_elm);
         }
         public void add_Polygon(Polygon polygon, Canvas canvas, double x, double y, int dotsize, double pitch)
         {
-            Polygon_elm Polygon_elm = new Polygon_elm(polygon, x, y, dotsize, pitch, canvas);
-            canvas.Children.Add(Polygon_elm.bounds);
-            elements.Add(Polygon_elm);
+            Polygon_elm polygon_elm = new Polygon_elm(polygon, x, y, dotsize, pitch, canvas);
+            canvas.Children.Add(polygon_elm.bounds);
+            elements.Add(polygon_elm);
         }
         /// <summary>
         /// Selects the new braille element straight away and adds each braille dot to the canvas
@@ -935,10 +935,10 @@ namespace WpfApp2
         public void add_Braille(string str, double x, double y, int f, Canvas canvas)
         {
             Ellipse[][] braille = BrailleUtil.GetBrailles(str, x, y, f);
-            Braille_elm Braille_elm = new Braille_elm(str, braille, x, y, f, 2, canvas);
-            canvas.Children.Add(Braille_elm.bounds);
-            elements.Add(Braille_elm);
-            Braille_elm.selected = true;
+            Braille_elm braille_elm = new Braille_elm(str, braille, x, y, f, 2, canvas);
+            canvas.Children.Add(braille_elm.bounds);
+            elements.Add(braille_elm);
+            braille_elm.selected = true;
             foreach (Ellipse[] brailledot in braille)
             {
                 foreach (Ellipse dot in brailledot)

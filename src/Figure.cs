@@ -331,15 +331,15 @@ namespace WpfApp2 {
                     return Change_Scale(3, p);
                 }
             }
-            double num3 = point.X < p.X ? point.X : p.X;
-            double num4 = point.Y > p.Y ? p.Y : point.Y;
-            double num5 = Math.Abs(point.X - p.X);
-            double num6 = Math.Abs(point.Y - p.Y);
-            num6 = num6 == 0 ? 1 : num6;
-            Canvas.SetLeft(bounds, num3);
-            Canvas.SetTop(bounds, num4);
-            bounds.Width = num5;
-            bounds.Height = num6;
+            double left = point.X < p.X ? point.X : p.X;
+            double top = point.Y > p.Y ? p.Y : point.Y;
+            double width = Math.Abs(point.X - p.X);
+            double height = Math.Abs(point.Y - p.Y);
+            height = height == 0 ? 1 : height;
+            Canvas.SetLeft(bounds, left);
+            Canvas.SetTop(bounds, top);
+            bounds.Width = width;
+            bounds.Height = height;
             bounds.StrokeThickness = 2;
             return corner;
         }

@@ -1462,23 +1462,23 @@ namespace WpfApp2
                                         // example, (100, 200) goes to (90.2, 185.48).
                                         if ((bool)checkbox_braillemove.IsChecked)
                                         {
-                                            Point p1 = new Point(Canvas.GetLeft(el.bounds), Canvas.GetTop(el.bounds));
-                                            int p2 = Convert.ToInt32(System.Math.Floor(pos.X / 14.7));
-                                            int p3 = Convert.ToInt32(System.Math.Floor(pos.Y / 29.58));
-                                            double p4 = p2 * 14.7 + 2;
-                                            double p5 = p3 * 29.58 + 8;
+                                            Point top_left = new Point(Canvas.GetLeft(el.bounds), Canvas.GetTop(el.bounds));
+                                            int column = Convert.ToInt32(System.Math.Floor(pos.X / 14.7));
+                                            int row = Convert.ToInt32(System.Math.Floor(pos.Y / 29.58));
+                                            double cell_x = column * 14.7 + 2;
+                                            double cell_y = row * 29.58 + 8;
                                             // The first column snaps to x = 5, the left edge of
                                             // the drawing area, instead of 2.
-                                            if (4 < pos.X && pos.X < 18.7) { p4 = 5; }
+                                            if (4 < pos.X && pos.X < 18.7) { cell_x = 5; }
                                             // If the braille is already in the target cell, the
                                             // whole handler returns, which also skips updating
                                             // mouse_position.
-                                            if (p4 == p1.X && p5 == p1.Y)
+                                            if (cell_x == top_left.X && cell_y == top_left.Y)
                                             {
                                                 return;
                                             }
-                                            xd = p4 - p1.X;
-                                            yd = p5 - p1.Y;
+                                            xd = cell_x - top_left.X;
+                                            yd = cell_y - top_left.Y;
                                         }
                                     }
                                     el.move((int)xd, (int)yd);
@@ -1490,21 +1490,21 @@ namespace WpfApp2
                                     {
                                         if ((bool)checkbox_braillemove.IsChecked)
                                         {
-                                            Point p1 = new Point(Canvas.GetLeft(fi.bounds), Canvas.GetTop(fi.bounds));
-                                            int p2 = Convert.ToInt32(System.Math.Floor(pos.X / 14.7));
-                                            int p3 = Convert.ToInt32(System.Math.Floor(pos.Y / 29.58));
-                                            double p4 = p2 * 14.7 + 2;
-                                            double p5 = p3 * 29.58 + 8;
-                                            if (4 < pos.X && pos.X < 18.7) { p4 = 5; }
+                                            Point top_left = new Point(Canvas.GetLeft(fi.bounds), Canvas.GetTop(fi.bounds));
+                                            int column = Convert.ToInt32(System.Math.Floor(pos.X / 14.7));
+                                            int row = Convert.ToInt32(System.Math.Floor(pos.Y / 29.58));
+                                            double cell_x = column * 14.7 + 2;
+                                            double cell_y = row * 29.58 + 8;
+                                            if (4 < pos.X && pos.X < 18.7) { cell_x = 5; }
                                             // Braille figures in the first row also snap to y =
                                             // 69, just inside the top edge of the drawing area.
-                                            if (68 < pos.Y && pos.Y < 97.58) { p5 = 69; }
-                                            if (p4 == p1.X && p5 == p1.Y)
+                                            if (68 < pos.Y && pos.Y < 97.58) { cell_y = 69; }
+                                            if (cell_x == top_left.X && cell_y == top_left.Y)
                                             {
                                                 return;
                                             }
-                                            xd = p4 - p1.X;
-                                            yd = p5 - p1.Y;
+                                            xd = cell_x - top_left.X;
+                                            yd = cell_y - top_left.Y;
                                         }
                                     }
                                     fi.move((int)xd, (int)yd);

@@ -79,7 +79,7 @@ namespace WpfApp2.ConcreateFigure
 		{
 			// The base call resizes bounds; the rectangle is then kept 2.5 px inside it on every
 			// side.
-			int ox = base.Change_Scale( corner, p );
+			int ret = base.Change_Scale( corner, p );
 			Rectangle  rect = (Rectangle)shapes[ 0 ];
 			rect.Width = ( bounds.Width - 5 ) > 0 ? bounds.Width - 5 : 0;
 			rect.Height = ( bounds.Height - 5 ) > 0 ? bounds.Height - 5 : 0;
@@ -91,7 +91,7 @@ namespace WpfApp2.ConcreateFigure
 			this.hight = rect.Height / 2;
 			this.xcenter = Canvas.GetLeft( rect ) + wide;
 			this.ycenter = Canvas.GetTop( rect ) + hight;
-			return ox;
+			return ret;
 		}
 
 		//その箱がクリックされたかの判定

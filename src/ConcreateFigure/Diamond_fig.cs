@@ -19,7 +19,7 @@ namespace WpfApp2.ConcreateFigure
         int dsize;
         double psize;
         Canvas can;
-        Polygon p;
+        Polygon polygon;
 
         public Diamond_fig(string[] lines, int start, int end, int dotsize, Canvas canvas)
             : base(canvas, lines, start, end, dotsize)
@@ -118,7 +118,7 @@ namespace WpfApp2.ConcreateFigure
         {
             double x1, y1, x2, y2;
             // Uses the field set in set_bounds; it is null until set_bounds has run.
-            Polygon t = p;
+            Polygon t = polygon;
             if (x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width && y > Canvas.GetTop(bounds) && y < Canvas.GetTop(bounds) + bounds.Height)
             {
                 for (int i = 0; i < t.Points.Count; i++)
@@ -178,18 +178,18 @@ namespace WpfApp2.ConcreateFigure
             if (shapes.Count == 0)
             {
                 // The polygon is made once; Change_Scale later edits its four points in place.
-                p = new Polygon();
-                p.Stroke = Brushes.Black;
-                p.StrokeThickness = dsize + 0.5;
+                polygon = new Polygon();
+                polygon.Stroke = Brushes.Black;
+                polygon.StrokeThickness = dsize + 0.5;
                 double w = bounds.Width - 5;
                 double h = bounds.Height - 5;
                 Point c = new Point(Canvas.GetLeft(bounds) + 2.5, Canvas.GetTop(bounds) + 2.5);
-                p.Points.Add(new Point(c.X + w / 2, c.Y));
-                p.Points.Add(new Point(c.X, c.Y + h / 2));
-                p.Points.Add(new Point(c.X + w / 2, c.Y + h));
-                p.Points.Add(new Point(c.X + w, c.Y + h / 2));
-                can.Children.Add(p);
-                add_shape(p);
+                polygon.Points.Add(new Point(c.X + w / 2, c.Y));
+                polygon.Points.Add(new Point(c.X, c.Y + h / 2));
+                polygon.Points.Add(new Point(c.X + w / 2, c.Y + h));
+                polygon.Points.Add(new Point(c.X + w, c.Y + h / 2));
+                can.Children.Add(polygon);
+                add_shape(polygon);
             }
         }
     }

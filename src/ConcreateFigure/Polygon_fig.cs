@@ -21,7 +21,7 @@ namespace WpfApp2.ConcreateFigure
         private double psize;
         private Canvas can;
         private int n;
-        private Polygon p;
+        private Polygon polygon;
         public Polygon_fig(string[] lines, int start, int end, int dotsize,  Canvas canvas) : base( canvas, lines, start, end, dotsize)
         {
             string[] strs = lines[0].Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
@@ -304,7 +304,7 @@ namespace WpfApp2.ConcreateFigure
         public override bool is_contain(double x, double y)
         {
             double sx, sy, ex, ey;
-            Polygon f = p;
+            Polygon f = polygon;
             if (!(x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width && y > Canvas.GetTop(bounds) && y < Canvas.GetTop(bounds) + bounds.Height))
                 return false;
             
@@ -371,9 +371,9 @@ namespace WpfApp2.ConcreateFigure
 
             if (shapes.Count == 0)
             {
-                p = new Polygon();
-                p.Stroke = Brushes.Black;
-                p.StrokeThickness = dsize+0.5;
+                polygon = new Polygon();
+                polygon.Stroke = Brushes.Black;
+                polygon.StrokeThickness = dsize+0.5;
                 int nn;
                 double left;
                 double top;
@@ -399,9 +399,9 @@ namespace WpfApp2.ConcreateFigure
                         // bottom.
                         top = Canvas.GetTop(bounds) + 2.5 + height;
 
-                        p.Points.Add(new Point(left, top));
-                        p.Points.Add(new Point(left + width, top));
-                        p.Points.Add(new Point(left + width / 2, Canvas.GetTop(bounds) + 2.5));
+                        polygon.Points.Add(new Point(left, top));
+                        polygon.Points.Add(new Point(left + width, top));
+                        polygon.Points.Add(new Point(left + width / 2, Canvas.GetTop(bounds) + 2.5));
 
                         break;
                     case 5:
@@ -415,19 +415,19 @@ namespace WpfApp2.ConcreateFigure
                         // the others are found by rotating it by 360°/n.
                         center_by = ycenter - radius+3;
 
-                        p.Points.Add(new Point(center_bx, center_by));
+                        polygon.Points.Add(new Point(center_bx, center_by));
                         angle = 2 * Math.PI / nn;
                         for (int i = 1; i < nn; i += 1)
                         {
                             double xa = (center_bx - center_ax) * Math.Cos(angle * i) - (center_by - center_ay) * Math.Sin(angle * i) + center_ax;
                             double ya = ((center_bx - center_ax) * Math.Sin(angle * i) + (center_by - center_ay) * Math.Cos(angle * i)) + center_ay;
-                            p.Points.Add(new Point(xa, ya));
+                            polygon.Points.Add(new Point(xa, ya));
                         }
 
-                        left = p.Points.ToList().Select(po => po.X).Min();
-                        right = p.Points.ToList().Select(po => po.X).Max();
-                        top = p.Points.ToList().Select(po => po.Y).Min();
-                        bottom = p.Points.ToList().Select(po => po.Y).Max();
+                        left = polygon.Points.ToList().Select(po => po.X).Min();
+                        right = polygon.Points.ToList().Select(po => po.X).Max();
+                        top = polygon.Points.ToList().Select(po => po.Y).Min();
+                        bottom = polygon.Points.ToList().Select(po => po.Y).Max();
 
                         // The bounds are refit to the vertices with a 5 px margin on each side.
                         bounds.Width = right - left + 10;
@@ -445,19 +445,19 @@ namespace WpfApp2.ConcreateFigure
                         center_bx = xcenter;
                         center_by = ycenter - radius+3;
 
-                        p.Points.Add(new Point(center_bx, center_by));
+                        polygon.Points.Add(new Point(center_bx, center_by));
                         angle = 2 * Math.PI / nn;
                         for (int i = 1; i < nn; i += 1)
                         {
                             double xa = (center_bx - center_ax) * Math.Cos(angle * i) - (center_by - center_ay) * Math.Sin(angle * i) + center_ax;
                             double ya = ((center_bx - center_ax) * Math.Sin(angle * i) + (center_by - center_ay) * Math.Cos(angle * i)) + center_ay;
-                            p.Points.Add(new Point(xa, ya));
+                            polygon.Points.Add(new Point(xa, ya));
                         }
 
-                        left = p.Points.ToList().Select(po => po.X).Min();
-                        right = p.Points.ToList().Select(po => po.X).Max();
-                        top = p.Points.ToList().Select(po => po.Y).Min();
-                        bottom = p.Points.ToList().Select(po => po.Y).Max();
+                        left = polygon.Points.ToList().Select(po => po.X).Min();
+                        right = polygon.Points.ToList().Select(po => po.X).Max();
+                        top = polygon.Points.ToList().Select(po => po.Y).Min();
+                        bottom = polygon.Points.ToList().Select(po => po.Y).Max();
 
                         bounds.Width = right - left + 10;
                         bounds.Height = bottom - top + 10;
@@ -472,8 +472,8 @@ namespace WpfApp2.ConcreateFigure
                 }
                 
 
-                can.Children.Add(p);
-                add_shape(p);
+                can.Children.Add(polygon);
+                add_shape(polygon);
             }
         }
     }

@@ -28,18 +28,18 @@ namespace WpfApp2.ConcreateFigure
 
             // Expected tokens are the keyword, x1 y1 x2 y2 in centimetres, then the pitch; fewer
             // than six tokens throws, and Double.Parse uses the current culture.
-            string[] backup = lines[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] args = lines[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             this.dsize = dotsize;
             this.can = canvas;
 
             // The 10.35 and 12.53 offsets added here are subtracted again in get_bplot_str, so a
             // read followed by a write keeps the same values up to the two-decimal round-down.
-            this.start.X = CmToPixcelX((ToRoundDown(Double.Parse(backup[1]) + 10.35, 2)));
-            this.start.Y = CmToPixcelY(ToRoundDown(Double.Parse(backup[2]) + 12.53, 2));
-            this.end.X = CmToPixcelX(ToRoundDown(Double.Parse(backup[3]) + 10.35, 2));
-            this.end.Y = CmToPixcelY(ToRoundDown(Double.Parse(backup[4]) + 12.53, 2));
+            this.start.X = CmToPixcelX((ToRoundDown(Double.Parse(args[1]) + 10.35, 2)));
+            this.start.Y = CmToPixcelY(ToRoundDown(Double.Parse(args[2]) + 12.53, 2));
+            this.end.X = CmToPixcelX(ToRoundDown(Double.Parse(args[3]) + 10.35, 2));
+            this.end.Y = CmToPixcelY(ToRoundDown(Double.Parse(args[4]) + 12.53, 2));
 
-            this.psize = ToRoundDown(Double.Parse(backup[5]), 2);
+            this.psize = ToRoundDown(Double.Parse(args[5]), 2);
 
             this.canChangeSize = true;
             this.canMove = true;

@@ -35,23 +35,23 @@ namespace WpfApp2.ConcreateFigure
         {
 
             // At least twelve tokens are needed; a shorter line throws an index exception.
-            string[] backup = lines[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] args = lines[0].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             this.dsize = dotsize;
             this.can = canvas;
 
-            ox = CmToPixcelX(ToRoundDown(Double.Parse(backup[1]) + 10.35, 2));
-            oy = CmToPixcelY(ToRoundDown(Double.Parse(backup[2]) + 12.53, 2));
+            ox = CmToPixcelX(ToRoundDown(Double.Parse(args[1]) + 10.35, 2));
+            oy = CmToPixcelY(ToRoundDown(Double.Parse(args[2]) + 12.53, 2));
 
-            range_x1 = CmToPixcelX(ToRoundDown(Double.Parse(backup[3]) + 10.35, 2));
-            range_x2 = CmToPixcelX(ToRoundDown(Double.Parse(backup[4]) + 10.35, 2));
-            range_y1 = CmToPixcelY(ToRoundDown(Double.Parse(backup[5]) + 12.53, 2));
-            range_y2 = CmToPixcelY(ToRoundDown(Double.Parse(backup[6]) + 12.53, 2));
+            range_x1 = CmToPixcelX(ToRoundDown(Double.Parse(args[3]) + 10.35, 2));
+            range_x2 = CmToPixcelX(ToRoundDown(Double.Parse(args[4]) + 10.35, 2));
+            range_y1 = CmToPixcelY(ToRoundDown(Double.Parse(args[5]) + 12.53, 2));
+            range_y2 = CmToPixcelY(ToRoundDown(Double.Parse(args[6]) + 12.53, 2));
 
-            a = ToRoundDown(Double.Parse(backup[7]), 2);
-            b = ToRoundDown(Double.Parse(backup[8]), 2);
-            px = ToRoundDown(Double.Parse(backup[9]), 2);
-            py = ToRoundDown(Double.Parse(backup[10]), 2);
-            psize = ToRoundDown(Double.Parse(backup[11]), 2);
+            a = ToRoundDown(Double.Parse(args[7]), 2);
+            b = ToRoundDown(Double.Parse(args[8]), 2);
+            px = ToRoundDown(Double.Parse(args[9]), 2);
+            py = ToRoundDown(Double.Parse(args[10]), 2);
+            psize = ToRoundDown(Double.Parse(args[11]), 2);
 
             this.canMove = true;
         }
@@ -117,7 +117,7 @@ namespace WpfApp2.ConcreateFigure
             double x1, y1, x2, y2;
             // The lambda cannot return from is_contain, so a hit is recorded in this flag and
             // checked after the loop.
-            bool b = false;
+            bool is_on_line = false;
 
             if(x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width && y > Canvas.GetTop(bounds) && y< Canvas.GetTop(bounds) + bounds.Height){
             line.ForEach((l) =>
@@ -147,15 +147,15 @@ namespace WpfApp2.ConcreateFigure
 
                 // A hit is within 10 pixels of the segment's line, measured vertically
                 // here and horizontally below, and only near the segment.
-                if (Math.Abs(gain * x + bias - y) < 10) b = true;
+                if (Math.Abs(gain * x + bias - y) < 10) is_on_line = true;
 
                 gain = (x1 - x2) / (y1 - y2);
                 bias = gain * -y2 + x2;
 
-                if (Math.Abs(gain * y + bias - x) < 10) b = true;
+                if (Math.Abs(gain * y + bias - x) < 10) is_on_line = true;
             });
 
-            if (b) return true;
+            if (is_on_line) return true;
             }
 
 
