@@ -76,7 +76,6 @@ namespace WpfApp2
                 return;
             }
 
-            var line = String.Empty;                          // read a line in the postscript file
             char[] sep = { ' ', '\t' };                       // delimiter of the psfile 
 
 
@@ -112,7 +111,6 @@ namespace WpfApp2
         /// </summary>
         public void Plot()
         {
-            string line;                                      // read a line in the postscript file
             char[] sep = { ' ', '\t' };                       // delimiter of the psfile 
 
             using (StreamReader sr_ps = new StreamReader(Ps_path, Encoding.Default))

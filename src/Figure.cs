@@ -403,11 +403,8 @@ namespace WpfApp2 {
                 double bottom1 = line.Max(l => l.Y1);
                 double bottom2 = line.Max(l => l.Y2);
 
-                right1 = (right1 > right2) ? right1 : right2;
-                bottom1 = (bottom1 > bottom2) ? bottom1 : bottom2;
-                
-                right = right1;
-                bottom = bottom1;
+                right = (right1 > right2) ? right1 : right2;
+                bottom = (bottom1 > bottom2) ? bottom1 : bottom2;
             }
             else
             {
@@ -487,7 +484,7 @@ namespace WpfApp2 {
 
         protected double PixcelToCmY(double pixcel)
         {
-            return (710 - (pixcel - 66)) / 710 * 25.06;
+            return (710 - (pixcel - titleHeight)) / 710 * 25.06;
         }
         protected double PixcelToCmH(double pixcel)
         {
@@ -498,8 +495,7 @@ namespace WpfApp2 {
         /// </summary>
         protected double CmToPixcelX(double cm)
         {
-            var Width = canvas.Width;
-            return cm * Width / 20.7;
+            return cm * canvas.Width / 20.7;
         }
         /// <summary>
         /// Inverse of PixcelToCmY using the 66 pixel title height: 0 cm gives 776 and 25.06 cm

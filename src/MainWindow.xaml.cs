@@ -1740,11 +1740,9 @@ namespace WpfApp2
                     xd = System.Math.Sqrt(3) * yd / 2;
                 }
                 double centerX = prev.X + (prev.X <= pos.X ? xd / 2 : -xd / 2);
+                double centerY = prev.Y + (prev.Y <= pos.Y ? yd / 2 : -yd / 2);
 
-                double cx = centerX;
-                double cy2 = prev.Y + (prev.Y <= pos.Y ? yd / 2 : -yd / 2);
-
-                bplot_data.add_Polygon(polygon, editorCanvas, cx, cy2, dotsize, pitch);
+                bplot_data.add_Polygon(polygon, editorCanvas, centerX, centerY, dotsize, pitch);
                 bplot_data.Changed_bplot_str = true;
             }
             else if ((bool)btn_select.IsChecked)//選択ボタンにチェックが入っている

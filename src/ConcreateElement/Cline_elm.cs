@@ -60,25 +60,23 @@ namespace WpfApp2.ConcreateElement
         public override bool is_contain(double x, double y)
         {
             double x1, y1, x2, y2;
-            Polyline poly = polyline;
-
 
             if (x <= Canvas.GetLeft(bounds) || x >= Canvas.GetLeft(bounds) + bounds.Width || y <= Canvas.GetTop(bounds) || y >= Canvas.GetTop(bounds) + bounds.Height)
             {
                 return false;
             }
-            for (int i = 0; i < poly.Points.Count - 1; i++)     // お先真っ暗な式
+            for (int i = 0; i < polyline.Points.Count - 1; i++)     // お先真っ暗な式
             {
                 // Order each segment's endpoints by X, so x1 is the left end.
-                if (poly.Points[i].X < poly.Points[i + 1].X)
+                if (polyline.Points[i].X < polyline.Points[i + 1].X)
                 {
-                    x1 = poly.Points[i].X; y1 = poly.Points[i].Y;
-                    x2 = poly.Points[i + 1].X; y2 = poly.Points[i + 1].Y;
+                    x1 = polyline.Points[i].X; y1 = polyline.Points[i].Y;
+                    x2 = polyline.Points[i + 1].X; y2 = polyline.Points[i + 1].Y;
                 }
                 else
                 {
-                    x1 = poly.Points[i + 1].X; y1 = poly.Points[i + 1].Y;
-                    x2 = poly.Points[i].X; y2 = poly.Points[i].Y;
+                    x1 = polyline.Points[i + 1].X; y1 = polyline.Points[i + 1].Y;
+                    x2 = polyline.Points[i].X; y2 = polyline.Points[i].Y;
                 }
                 // Only points within 10 px of the segment's extent count, not its extension.
                 if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10)

@@ -120,41 +120,37 @@ namespace WpfApp2.ConcreateElement
 
             double x1, y1, x2, y2;
 
-            Polygon poly = polygon;
-
-
-
             if (x <= Canvas.GetLeft(bounds) || x >= Canvas.GetLeft(bounds) + bounds.Width || y <= Canvas.GetTop(bounds) || y >= Canvas.GetTop(bounds) + bounds.Height)
             {
                 return false;
             }
             // Same strip test as the polyline, but it also checks the closing edge from the last
             // vertex back to the first.
-            for (int i = 0; i < poly.Points.Count; i++)     // お先真っ暗な式
+            for (int i = 0; i < polygon.Points.Count; i++)     // お先真っ暗な式
             {
-                if (i == poly.Points.Count - 1)
+                if (i == polygon.Points.Count - 1)
                 {
-                    if (poly.Points[i].X < poly.Points[0].X)
+                    if (polygon.Points[i].X < polygon.Points[0].X)
                     {
-                        x1 = poly.Points[i].X; y1 = poly.Points[i].Y;
-                        x2 = poly.Points[0].X; y2 = poly.Points[0].Y;
+                        x1 = polygon.Points[i].X; y1 = polygon.Points[i].Y;
+                        x2 = polygon.Points[0].X; y2 = polygon.Points[0].Y;
                     }
                     else
                     {
-                        x1 = poly.Points[0].X; y1 = poly.Points[0].Y;
-                        x2 = poly.Points[i].X; y2 = poly.Points[i].Y;
+                        x1 = polygon.Points[0].X; y1 = polygon.Points[0].Y;
+                        x2 = polygon.Points[i].X; y2 = polygon.Points[i].Y;
                     }
                 }
-                else if (poly.Points[i].X < poly.Points[i + 1].X)
+                else if (polygon.Points[i].X < polygon.Points[i + 1].X)
                 {
-                    x1 = poly.Points[i].X; y1 = poly.Points[i].Y;
-                    x2 = poly.Points[i + 1].X; y2 = poly.Points[i + 1].Y;
+                    x1 = polygon.Points[i].X; y1 = polygon.Points[i].Y;
+                    x2 = polygon.Points[i + 1].X; y2 = polygon.Points[i + 1].Y;
                 }
 
                 else
                 {
-                    x1 = poly.Points[i + 1].X; y1 = poly.Points[i + 1].Y;
-                    x2 = poly.Points[i].X; y2 = poly.Points[i].Y;
+                    x1 = polygon.Points[i + 1].X; y1 = polygon.Points[i + 1].Y;
+                    x2 = polygon.Points[i].X; y2 = polygon.Points[i].Y;
                 }
 
                 double tilte = (y1 - y2) / (x1 - x2);

@@ -304,7 +304,6 @@ namespace WpfApp2.ConcreateElement
         public override bool is_contain(double x, double y)
         {
             double x1, x2, y1, y2;
-            Polygon polygon = this.polygon;
             // Points outside the frame miss at once; inside, a hit means being within 10 px of the
             // line through some edge.
             if (x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width &&

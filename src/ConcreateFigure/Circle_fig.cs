@@ -33,27 +33,22 @@ namespace WpfApp2.ConcreateFigure
             xcenter = CmToPixcelX(ToRoundDown(double.Parse(args[1]) + 10.35, 2));
             ycenter = CmToPixcelY(ToRoundDown(double.Parse(args[2]) + 12.53, 2));
             wradius = CmToPixcelX(ToRoundDown(double.Parse(args[3]), 2));
-            int start_angle, end_angle;
             // Circle lines carry one radius, so the angles and size start at index 4; ellipse
             // lines carry two radii and shift them to index 5.
             if (args[0].StartsWith("cir"))
             {
-                start_angle = (int)double.Parse(args[4]);
-                end_angle = (int)double.Parse(args[5]);
+                theta0 = (int)double.Parse(args[4]);
+                theta1 = (int)double.Parse(args[5]);
                 hradius = wradius;
-                theta0 = start_angle;
-                theta1 = end_angle;
                 psize = ToRoundDown(double.Parse(args[6]), 2);
             }
             else if (args[0].StartsWith("ell"))
             {
-                start_angle = (int)double.Parse(args[5]);
-                end_angle = (int)double.Parse(args[6]);
+                theta0 = (int)double.Parse(args[5]);
+                theta1 = (int)double.Parse(args[6]);
                 // Height uses the vertical conversion while width uses the horizontal one, so the
                 // two radii can differ even for equal script values.
                 hradius = CmToPixcelH(ToRoundDown(double.Parse(args[4]), 2));
-                theta0 = start_angle;
-                theta1 = end_angle;
                 psize = ToRoundDown(double.Parse(args[7]), 2);
             }
             canChangeSize = true;

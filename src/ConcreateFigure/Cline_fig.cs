@@ -85,26 +85,25 @@ namespace WpfApp2.ConcreateFigure
 
         public override bool is_contain(double x, double y)
         {
-            Polyline p = polyline;
             if (x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width && y > Canvas.GetTop(bounds) && y < Canvas.GetTop(bounds) + bounds.Height)
             {
                 double x1, y1, x2, y2;
-                for (int i = 0; i < p.Points.Count-1; i++)
+                for (int i = 0; i < polyline.Points.Count-1; i++)
                 {
                     // Ordering the segment ends by x keeps the slope sign consistent.
-                    if (p.Points[i].X < p.Points[i + 1].X)
+                    if (polyline.Points[i].X < polyline.Points[i + 1].X)
                     {
-                        x1 = p.Points[i].X;
-                        y1 = p.Points[i].Y;
-                        x2 = p.Points[i + 1].X;
-                        y2 = p.Points[i + 1].Y;
+                        x1 = polyline.Points[i].X;
+                        y1 = polyline.Points[i].Y;
+                        x2 = polyline.Points[i + 1].X;
+                        y2 = polyline.Points[i + 1].Y;
                     }
                     else
                     {
-                        x1 = p.Points[i+1].X;
-                        y1 = p.Points[i+1].Y;
-                        x2 = p.Points[i].X;
-                        y2 = p.Points[i].Y;
+                        x1 = polyline.Points[i+1].X;
+                        y1 = polyline.Points[i+1].Y;
+                        x2 = polyline.Points[i].X;
+                        y2 = polyline.Points[i].Y;
                     }
                     // Only points within 10 px of the segment's extent count, not its extension.
                     if (x < x1 - 10 || x > x2 + 10 || y < Math.Min(y1, y2) - 10 || y > Math.Max(y1, y2) + 10)

@@ -117,42 +117,41 @@ namespace WpfApp2.ConcreateFigure
             public override bool is_contain(double x, double y)
         {
             double x1, y1, x2, y2;
-            // Uses the field set in set_bounds; it is null until set_bounds has run.
-            Polygon t = polygon;
+            // polygon is the field set in set_bounds; it is null until set_bounds has run.
             if (x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width && y > Canvas.GetTop(bounds) && y < Canvas.GetTop(bounds) + bounds.Height)
             {
-                for (int i = 0; i < t.Points.Count; i++)
+                for (int i = 0; i < polygon.Points.Count; i++)
                 {
                     // The last vertex is paired with vertex 0 to close the outline.
-                    if (i == t.Points.Count - 1)
+                    if (i == polygon.Points.Count - 1)
                     {
-                        if (t.Points[i].X < t.Points[0].X)
+                        if (polygon.Points[i].X < polygon.Points[0].X)
                         {
-                            x1 = t.Points[i].X;
-                            y1 = t.Points[i].Y;
-                            x2 = t.Points[0].X;
-                            y2 = t.Points[0].Y;
+                            x1 = polygon.Points[i].X;
+                            y1 = polygon.Points[i].Y;
+                            x2 = polygon.Points[0].X;
+                            y2 = polygon.Points[0].Y;
                         }
                         else
                         {
-                            x1 = t.Points[0].X;
-                            y1 = t.Points[0].Y;
-                            x2 = t.Points[i].X;
-                            y2 = t.Points[i].Y;
+                            x1 = polygon.Points[0].X;
+                            y1 = polygon.Points[0].Y;
+                            x2 = polygon.Points[i].X;
+                            y2 = polygon.Points[i].Y;
                         }
-                    }else if (t.Points[i].X < t.Points[i + 1].X)
+                    }else if (polygon.Points[i].X < polygon.Points[i + 1].X)
                     {
-                        x1 = t.Points[i].X;
-                        y1 = t.Points[i].Y;
-                        x2 = t.Points[i+1].X;
-                        y2 = t.Points[i+1].Y;
+                        x1 = polygon.Points[i].X;
+                        y1 = polygon.Points[i].Y;
+                        x2 = polygon.Points[i+1].X;
+                        y2 = polygon.Points[i+1].Y;
                     }
                     else
                     {
-                        x1 = t.Points[i + 1].X;
-                        y1 = t.Points[i + 1].Y;
-                        x2 = t.Points[i].X;
-                        y2 = t.Points[i].Y;
+                        x1 = polygon.Points[i + 1].X;
+                        y1 = polygon.Points[i + 1].Y;
+                        x2 = polygon.Points[i].X;
+                        y2 = polygon.Points[i].Y;
                     }
                     // As in the polyline test, each edge is checked as y(x) and x(y) within 10 px.
                     double a = (y1 - y2) / (x1 - x2);

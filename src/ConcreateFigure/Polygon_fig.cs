@@ -304,45 +304,44 @@ namespace WpfApp2.ConcreateFigure
         public override bool is_contain(double x, double y)
         {
             double sx, sy, ex, ey;
-            Polygon f = polygon;
             if (!(x > Canvas.GetLeft(bounds) && x < Canvas.GetLeft(bounds) + bounds.Width && y > Canvas.GetTop(bounds) && y < Canvas.GetTop(bounds) + bounds.Height))
                 return false;
             
-            for (int i = 0;i < f.Points.Count;i++)
+            for (int i = 0;i < polygon.Points.Count;i++)
             {
                 // The last vertex pairs with vertex 0 to close the outline.
-                if (i == f.Points.Count - 1)
+                if (i == polygon.Points.Count - 1)
                 {
-                    if (f.Points[i].X < f.Points[0].X)
+                    if (polygon.Points[i].X < polygon.Points[0].X)
                     {
-                        sx = f.Points[i].X;
-                        sy = f.Points[i].Y;
-                        ex = f.Points[0].X;
-                        ey = f.Points[0].Y;
+                        sx = polygon.Points[i].X;
+                        sy = polygon.Points[i].Y;
+                        ex = polygon.Points[0].X;
+                        ey = polygon.Points[0].Y;
                     }
                     else
                     {
-                        sx = f.Points[0].X;
-                        sy = f.Points[0].Y;
-                        ex = f.Points[i].X;
-                        ey = f.Points[i].Y;
+                        sx = polygon.Points[0].X;
+                        sy = polygon.Points[0].Y;
+                        ex = polygon.Points[i].X;
+                        ey = polygon.Points[i].Y;
                     }
                 }
                 else
                 {
-                    if (f.Points[i].X < f.Points[i + 1].X)
+                    if (polygon.Points[i].X < polygon.Points[i + 1].X)
                     {
-                        sx = f.Points[i].X;
-                        sy = f.Points[i].Y;
-                        ex = f.Points[i + 1].X;
-                        ey = f.Points[i + 1].Y;
+                        sx = polygon.Points[i].X;
+                        sy = polygon.Points[i].Y;
+                        ex = polygon.Points[i + 1].X;
+                        ey = polygon.Points[i + 1].Y;
                     }
                     else
                     {
-                        sx = f.Points[i + 1].X;
-                        sy = f.Points[i + 1].Y;
-                        ex = f.Points[i].X;
-                        ey = f.Points[i].Y;
+                        sx = polygon.Points[i + 1].X;
+                        sy = polygon.Points[i + 1].Y;
+                        ex = polygon.Points[i].X;
+                        ey = polygon.Points[i].Y;
                     }
                 }
                 double a = (sy - ey) / (sx - ex);
