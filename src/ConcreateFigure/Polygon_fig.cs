@@ -224,24 +224,24 @@ namespace WpfApp2.ConcreateFigure
                     ycenter = (u + u + d) / 3;
                     break;
                 case 5:
-                    int nnn = 5;
+                    int sides = 5;
 
                     double width5 = x_change - 10;
                     // Pentagon circumradius from the inset width: R = (w/2)/cos 36°; w = 100 gives
                     // about 61.8.
-                    double radius_b = width5 / 2 / Math.Cos(Math.PI / nnn);
+                    double radius_b = width5 / 2 / Math.Cos(Math.PI / sides);
                     double left = Canvas.GetLeft(bounds) + 5;
-                    double top = Canvas.GetTop(bounds) + 5 + width5 / 2 * Math.Tan(Math.PI / nnn);
+                    double top = Canvas.GetTop(bounds) + 5 + width5 / 2 * Math.Tan(Math.PI / sides);
                     double bottom = Canvas.GetBottom(bounds) - 5;
                     double half_radius = radius_b / 2 * Math.Tan(Math.PI * 3 / 10);
 
                     double center_bx = left + width5 / 2;
                     double center_by = bottom - half_radius;
 
-                    double angle = 2 * Math.PI / nnn;
+                    double angle = 2 * Math.PI / sides;
                     po.Points[0] = new Point(left, top);
 
-                    for (int i = 1; i < nnn; i += 1)
+                    for (int i = 1; i < sides; i += 1)
                     {
                         // Each vertex is the first one rotated by i·72° about the centre.
                         double xa = (left - center_bx) * Math.Cos(angle * i) - (top - center_by) * Math.Sin(angle * i) + center_bx;
@@ -259,7 +259,7 @@ namespace WpfApp2.ConcreateFigure
                     ycenter = center_by;
                     break;
                 case 6:
-                    int n = 6;
+                    sides = 6;
                     double width = x_change - 10;
                     double height = y_change - 10;
                     // The hexagon starts at the top middle vertex, and the centre sits half the
@@ -271,8 +271,8 @@ namespace WpfApp2.ConcreateFigure
 
                     po.Points[0] = new Point(left, top);
 
-                    angle = 2 * Math.PI / n;
-                    for (int i = 1; i < n; i += 1)
+                    angle = 2 * Math.PI / sides;
+                    for (int i = 1; i < sides; i += 1)
                     {
                         double xa = (left - center_bx) * Math.Cos(angle * i) - (top - center_by) * Math.Sin(angle * i) + center_bx;
                         double ya = (left - center_bx) * Math.Sin(angle * i) + (top - center_by) * Math.Cos(angle * i) + center_by;
@@ -373,7 +373,7 @@ namespace WpfApp2.ConcreateFigure
                 polygon = new Polygon();
                 polygon.Stroke = Brushes.Black;
                 polygon.StrokeThickness = dsize+0.5;
-                int nn;
+                int sides;
                 double left;
                 double top;
                 double right;
@@ -392,7 +392,7 @@ namespace WpfApp2.ConcreateFigure
                 {
                     case 3:
 
-                        nn = 3;
+                        sides = 3;
                         left = Canvas.GetLeft(bounds) + 2.5;
                         // The triangle fills the current bounds with a 2.5 px inset, base at the
                         // bottom.
@@ -405,7 +405,7 @@ namespace WpfApp2.ConcreateFigure
                         break;
                     case 5:
                         
-                        nn = 5;
+                        sides = 5;
 
                         center_ax = xcenter;
                         center_ay = ycenter;
@@ -415,8 +415,8 @@ namespace WpfApp2.ConcreateFigure
                         center_by = ycenter - radius+3;
 
                         polygon.Points.Add(new Point(center_bx, center_by));
-                        angle = 2 * Math.PI / nn;
-                        for (int i = 1; i < nn; i += 1)
+                        angle = 2 * Math.PI / sides;
+                        for (int i = 1; i < sides; i += 1)
                         {
                             double xa = (center_bx - center_ax) * Math.Cos(angle * i) - (center_by - center_ay) * Math.Sin(angle * i) + center_ax;
                             double ya = ((center_bx - center_ax) * Math.Sin(angle * i) + (center_by - center_ay) * Math.Cos(angle * i)) + center_ay;
@@ -437,7 +437,7 @@ namespace WpfApp2.ConcreateFigure
                         break;
                     case 6:
 
-                        nn = 6;
+                        sides = 6;
 
                         center_ax = xcenter;
                         center_ay = ycenter;
@@ -445,8 +445,8 @@ namespace WpfApp2.ConcreateFigure
                         center_by = ycenter - radius+3;
 
                         polygon.Points.Add(new Point(center_bx, center_by));
-                        angle = 2 * Math.PI / nn;
-                        for (int i = 1; i < nn; i += 1)
+                        angle = 2 * Math.PI / sides;
+                        for (int i = 1; i < sides; i += 1)
                         {
                             double xa = (center_bx - center_ax) * Math.Cos(angle * i) - (center_by - center_ay) * Math.Sin(angle * i) + center_ax;
                             double ya = ((center_bx - center_ax) * Math.Sin(angle * i) + (center_by - center_ay) * Math.Cos(angle * i)) + center_ay;
