@@ -205,13 +205,13 @@ namespace WpfApp2.ConcreateFigure
             {
                 case 3:
 
-                    double l = Canvas.GetLeft(bounds) + 5;
-                    double u = Canvas.GetBottom(bounds) - 5;
-                    double rr = Canvas.GetRight(bounds) - 5;
-                    double d = Canvas.GetTop(bounds) + 5;
-                    po.Points[0] = new Point(l, u);
-                    po.Points[1] = new Point(l + rr - l, u);
-                    po.Points[2] = new Point(l + (rr - l) / 2, Canvas.GetTop(bounds) + 5);
+                    double base_left = Canvas.GetLeft(bounds) + 5;
+                    double base_y = Canvas.GetBottom(bounds) - 5;
+                    double base_right = Canvas.GetRight(bounds) - 5;
+                    double apex_y = Canvas.GetTop(bounds) + 5;
+                    po.Points[0] = new Point(base_left, base_y);
+                    po.Points[1] = new Point(base_left + base_right - base_left, base_y);
+                    po.Points[2] = new Point(base_left + (base_right - base_left) / 2, Canvas.GetTop(bounds) + 5);
                     if (bounds.Width <= 10 || bounds.Height <= 10)
                     {
                         for (int i = 0; i < po.Points.Count(); i++)
@@ -220,8 +220,8 @@ namespace WpfApp2.ConcreateFigure
                         }
                     }
                     // The triangle centre is the average of its three vertices.
-                    xcenter = (l + (l + (rr - l) / 2) + rr) / 3;
-                    ycenter = (u + u + d) / 3;
+                    xcenter = (base_left + (base_left + (base_right - base_left) / 2) + base_right) / 3;
+                    ycenter = (base_y + base_y + apex_y) / 3;
                     break;
                 case 5:
                     int sides = 5;
